@@ -73,11 +73,12 @@ public class ControllerTests
 	{
 		Launch(true);
 		Controller.UpdateKills(1, 2);
+		Controller.UpdateKills(1, 1);
 		Controller.UpdateKills(9, 1);
 		Controller.UpdateKills(10, 5);
 		Launch(false);
-		Assert.Equal(2, Controller.GetKills(1));
-		Assert.Equal(3, Controller.GetTotalKills());
+		Assert.Equal(3, Controller.GetKills(1));
+		Assert.Equal(4, Controller.GetTotalKills());
 	}
 
 	[Fact]

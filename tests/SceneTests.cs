@@ -83,6 +83,16 @@ public class SceneTests
 	}
 
 	[Fact]
+	public void FleeingEnemyVeersAwayFromAPlayerAtAnotherHeight()
+	{
+		Enemy babe = Add(Constants.EnemyType.kEnemyBabe, 10);
+		game.player.transform.position = new Vector3(-3, 3, 0);
+		Begin(babe);
+		Example.Run(0.5f);
+		Assert.True(babe.transform.position.x > 0.3f);
+	}
+
+	[Fact]
 	public void ObstacleAcrossTheLineTurnsTheEnemyUntilClear()
 	{
 		Enemy babe = Add(Constants.EnemyType.kEnemyBabe, 10);
