@@ -246,7 +246,8 @@ public class Enemy : MonoBehaviour
 
 		KTPlayer player = playerTransform.GetComponent<KTPlayer>();
 
-		// Each tick checks range and state again. If either fails, the enemy drops back to idle.
+		// Each tick checks range and state again. If either fails, the ticks stop and the enemy
+		// drops back to idle.
 		if(state == Constants.EnemyState.kEnemyAttacking && player.CanTakeDamage() && distance <= distanceCheckValue)
 		{
 			GameController.SharedController().ApplyPlayerDamage(damageValue / 2);
@@ -256,6 +257,8 @@ public class Enemy : MonoBehaviour
 		}
 		else
 		{
+			CancelInvoke("DecreasePlayerHealth");
+			
 			BecomeSafe();
 		}
 	}
@@ -441,7 +444,7 @@ public class Enemy : MonoBehaviour
 		{
 			Quaternion rot = Quaternion.FromToRotation(myTransform.up, hit.normal) * myTransform.rotation;
 			
-			rot.eulerAngles = new Vector3(rot.eulerAngles.x, rot.eulerAngles.y, myTransform.rotation.z);
+			rot.eulerAngles = new Vector3(rot.eulerAngles.x, rot.eulerAngles.y, myTransform.eulerAngles.z);
 
 			myTransform.rotation = Quaternion.Lerp(myTransform.rotation, rot, Time.deltaTime * 4f);
 		}

@@ -145,6 +145,20 @@ public class SceneTests
 	}
 
 	[Fact]
+	public void AttackerDroppedByItsTickRunsAgainWhenProvoked()
+	{
+		Enemy wolf = Add(Constants.EnemyType.kEnemyWolf, -5);
+		Begin(wolf);
+		Example.Run(Example.FrameTime);
+		game.player.transform.position = new Vector3(0, 1, 12);
+		Example.Run(0.5f);
+		Assert.True(wolf.animation.IsPlaying("idle"));
+		Example.Provoke(wolf);
+		Example.Run(0.5f);
+		Assert.True(wolf.animation.IsPlaying("run"));
+	}
+
+	[Fact]
 	public void AttackerGivesUpOnlyAtTwiceItsRange()
 	{
 		Enemy wolf = Add(Constants.EnemyType.kEnemyWolf, -5);
