@@ -12,13 +12,13 @@ public class EffectsHandler : MonoBehaviour
 	
 	private void PlaceRain()
 	{
-		int temp = Controller.GetRainCount();
+		int rainCount = Controller.GetRainCount();
 		
 		Controller.SetRainCount();
 		
 		// Rain shows when the count before this play is a multiple of 5 and greater than 1: on the
 		// 6th, 11th, 16th play, and so on.
-		if(temp % Constants.Five == 0 && temp > 1)
+		if(rainCount % Constants.Five == 0 && rainCount > 1)
 		{
 			// Random.Range with int bounds excludes the maximum, so this picks a valid index. An
 			// empty array would throw here.
