@@ -198,8 +198,6 @@ public class Enemy : MonoBehaviour
 
 				CancelInvoke("ContinueIdleAnimation");
 				animation.CrossFade(attackAnimName);
-				
-				KTPlayer player = playerTransform.GetComponent<KTPlayer>();
 
 				CancelInvoke("DecreasePlayerHealth");
 
@@ -231,13 +229,13 @@ public class Enemy : MonoBehaviour
 	
 	private void StopLooking()
 	{
-		playerTransform.GetComponent<KTPlayer>().StopLookAt(gameObject.GetComponent<Enemy>());
+		playerTransform.GetComponent<KTPlayer>().StopLookAt(this);
 	}
 	
 	private void CheckForPlayerRotation()
 	{
 		KTPlayer player = playerTransform.GetComponent<KTPlayer>();
-		shouldStopLooking = player.MakeLookAt(gameObject.GetComponent<Enemy>());
+		shouldStopLooking = player.MakeLookAt(this);
 	}
 	
 	private void DecreasePlayerHealth()
@@ -416,7 +414,7 @@ public class Enemy : MonoBehaviour
 			// absolute value of its Z velocity. An idle enemy is dropped straight down at 50.
 			if(inAirTime > 0.5f)
 			{
-				float val = myRigidbody.velocity.z * 1f;
+				float val = myRigidbody.velocity.z;
 				
 				if(val > 0)
 				{
@@ -719,7 +717,7 @@ public class Enemy : MonoBehaviour
 	{
 		if(state == Constants.EnemyState.kEnemyDead)
 		{
-			GameController.SharedController().ReduceEnemies(gameObject.GetComponent<Enemy>());
+			GameController.SharedController().ReduceEnemies(this);
 			gameObject.SetActive(false);
 		}
 	}
