@@ -343,7 +343,7 @@ public class Enemy : MonoBehaviour
 		}
 	}
 
-	private bool isPlayerOnLeft()
+	private bool IsPlayerOnLeft()
 	{
 		if(myTransform.InverseTransformPoint(playerTransform.position).x < 0)
 		{
@@ -376,7 +376,7 @@ public class Enemy : MonoBehaviour
 
 		if(deltaDir.y > 0.02f || deltaDir.y < -0.02f)
 		{
-			if(isPlayerOnLeft())
+			if(IsPlayerOnLeft())
 			{
 				targetDir = myTransform.TransformDirection(new Vector3(0.4f, dir.y, dir.z));
 			}
